@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public abstract class CellContent : MonoBehaviour
+{
+    internal Cell cell;
+
+    private static int nameIndex = 0;
+
+    public abstract void OnCandyKilled();
+    public abstract bool CanMove();
+    public abstract void OnNeighbourKilled();
+    public abstract void  ClearContent();
+    public abstract int GetEstimatedScore();
+    public abstract int GetNeighbourEstimatedScore();
+
+    public virtual void ManualStart(Cell cell1)
+    {
+        name = string.Format("{0} ({1}x{2}){3}", GetType().Name, cell1.column, cell1.row, nameIndex++);
+        cell = cell1;
+        gameObject.AddComponent<CellContentTouch>();
+    }
+
+    public virtual void Kill()
+    {
+        cell.content = null;
+        Destroy(gameObject);
+    }
+}

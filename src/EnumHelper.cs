@@ -1,0 +1,21 @@
+using Boomlagoon.JSON;
+
+public static class EnumHelper
+{
+    public static DictionaryFixed<Race, MonsterKind> RaceMonsterKinds = new DictionaryFixed<Race, MonsterKind>();
+
+    public static int CampaignToInt(Campaign c)
+    {
+        return (int)c;
+    }
+
+    public static Campaign GetPrevCampaign(Campaign campaign1)
+    {
+        return Campaign.None;
+    }
+
+    public static Campaign GetNextCampaign(Campaign campaign1)
+    {
+        return Campaign.None;
+    }
+}

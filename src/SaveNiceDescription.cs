@@ -1,0 +1,6 @@
+public class SaveNiceDescription
+{
+    public int LevelsCompleted;
+    public string Device;
+    public string DateTime;
+}
