@@ -186,6 +186,11 @@ public class Cell
         {
             normal.AddX2();
         }
+        if (initialConfig != null && initialConfig.cage)
+        {
+            normal.cage = (GameObject)UnityEngine.Object.Instantiate(GamePrefabs.instance.cage);
+            normal.cage.transform.parent = candy.transform;
+        }
     }
     #endregion
 

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Diamond : HarvestCandy
+{
+    public override ItemKind GetKind()
+    {
+        return ItemKind.Diamond;
+    }
+}

@@ -1,0 +1,32 @@
+using Boomlagoon.JSON;
+
+[System.Serializable]
+public class TutorialStep
+{
+    public static TutorialStep Deserialize(string s)
+    {
+        return DeserializeJson(JsonObject.Parse(s));
+    }
+
+    public static TutorialStep DeserializeJson(JsonObject source)
+    {
+        if (source == null)
+        {
+            return null;
+        }
+        return new TutorialStep();
+    }
+
+    public string Serialize()
+    {
+        return SerializeJson().ToString();
+    }
+
+    public JsonObject SerializeJson()
+    {
+        var s15 = new JsonObject();
+        s15.Add("_t", "TutorialStep");
+
+        return s15;
+    }
+}
