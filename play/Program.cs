@@ -118,7 +118,7 @@ public static class Program
         for (float t = 0; t < seconds && idleFrames < 2 && Application.loadedLevel == 0 && !IngamePopup.PopupsShown(); t += FrameLength)
         {
             Engine.Frame(FrameLength);
-            idleFrames = The.gameLogic.cells != null && !The.gameLogic.IsInputLocked() ? idleFrames + 1 : 0;
+            idleFrames = The.gameLogic.cells != null && !The.gameLogic.IsInputLocked() && The.gameLogic.IsUnlocked() ? idleFrames + 1 : 0;
         }
     }
 

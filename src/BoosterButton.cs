@@ -51,7 +51,6 @@ public class BoosterButton : MonoBehaviour
 
     public static void AnimateBoosterButton(SpellKind spell)
     {
-        Debug.Log("AnimateBoosterButton " + spell);
     }
 
     public void OnClick()

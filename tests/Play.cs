@@ -69,7 +69,7 @@ public static class Play
         for (float t = 0; t < seconds && idleFrames < 2 && !IngamePopup.PopupsShown() && Application.loadedLevel == 0; t += 1f / 30)
         {
             Engine.Frame(1f / 30);
-            idleFrames = The.gameLogic.cells != null && !The.gameLogic.IsInputLocked() ? idleFrames + 1 : 0;
+            idleFrames = The.gameLogic.cells != null && !The.gameLogic.IsInputLocked() && The.gameLogic.IsUnlocked() ? idleFrames + 1 : 0;
         }
     }
 
