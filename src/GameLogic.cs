@@ -2426,7 +2426,7 @@ public class GameLogic : MonoBehaviour
 		}
 
 		int limit = Mathf.Max(row, column, The.level.numberOfRows - row, The.level.numberOfColumns - column);
-		for (int i = 1; i < limit; i++)
+		for (int i = 1; i <= limit; i++)
 		{
 			ActivateAt(column, row + i);
 			ActivateAt(column, row - i);

@@ -43,20 +43,19 @@ public static class Play
         return cell;
     }
 
-    public static GameLogic Start(LevelConfig level, GameKind kind = GameKind.None)
+    public static GameLogic Start(LevelConfig level, GameKind kind = GameKind.None, Progress progress = null, bool bot = false, bool developer = false)
     {
         Engine.Reset();
         IngamePopup.shown.Clear();
         BoosterButton.buttons.Clear();
         Chain.chain.Clear();
         PintHelper.WasHacked = false;
-        GlobalSetup.bot = GlobalSetup.cheats = GlobalSetup.developer = false;
+        GlobalSetup.cheats = false;
+        GlobalSetup.bot = bot;
+        GlobalSetup.developer = developer;
         The.gameKind = kind;
         The.nextLevel = level;
-        if (kind != GameKind.None)
-        {
-            The.progress = Progress.CreateDefaultSave();
-        }
+        The.progress = progress ?? Progress.CreateDefaultSave();
         GameScene.Build(level);
         Idle();
         return The.gameLogic;
