@@ -718,6 +718,7 @@ public class GameLogic : MonoBehaviour
 				cell.candy.Kill(false);
 			}
 		}
+		ResetHintTimer();
 	}
 
 	private List<List<CandyObject>> CalculateHints()
