@@ -106,6 +106,53 @@ public class FlowTests
     }
 
     [Fact]
+    public void MovesOutBurstsTheBombsLeftBeforeTheOffer()
+    {
+        Play.Start(Play.Level("Rn Rn Yn\nGn Bn -b", moves: 1));
+        Play.Tap(0, 0);
+        Assert.IsType<SpellPopup>(Play.Popup());
+        Assert.Equal(0, Play.Count(ItemKind.Bomb));
+    }
+
+    // no possible move: the top visible row is cleared until the bottom shows, then the refused cross rocket loses;
+    // a harvest in the row to clear loses at once
+    [Theory]
+    [InlineData("Gn Rn", typeof(BuySpellPopup), LostCondition.NoPossibleMoves)]
+    [InlineData("Gh Rn", typeof(LoseLevelPopup), LostCondition.HarvestDroped)]
+    public void NoPossibleMoveClearsTheTopRowThenLoses(string top, Type offer, LostCondition condition)
+    {
+        var rows = Enumerable.Range(1, 9).Select(i => i % 2 == 0 ? "Gn Rn" : "Rn Gn");
+        var progress = Progress.CreateDefaultSave();
+        progress.boosters[SpellKind.Rocket] = progress.boosters[SpellKind.CrossRocket] = 0;
+        Play.Start(Play.Level(top + "\n" + string.Join("\n", rows)), GameKind.Campaign, progress);
+        Play.Press("Play");
+        Play.Wait(3);
+        Assert.IsType(offer, Play.Popup());
+        if (offer == typeof(BuySpellPopup))
+        {
+            Assert.Equal("..", Play.At(0, 0));
+            Assert.Equal((1, 9), (The.gameLogic.minVisibleRow, The.gameLogic.maxVisibleRow));
+            Play.Press("Close");
+        }
+        var lose = Assert.IsType<LoseLevelPopup>(Play.Popup());
+        Assert.EndsWith(The.level.GetLostTargetText(condition), lose.text);
+    }
+
+    // Job 4's other conditions: the targets burned, or shown when the generator makes them
+    [Theory]
+    [InlineData(WinCondition.DestroyTargetItems, ItemKind.Normal)]
+    [InlineData(WinCondition.ShowTargetItems, ItemKind.Bomb)]
+    public void TargetConditionWins(WinCondition win, ItemKind kind)
+    {
+        var level = Play.Level("Rn Rn\nGn Bn", win, targets: new ItemCount { ItemKind = kind, Color = kind == ItemKind.Normal ? ColorKind.Red : ColorKind.None, Count = 2 });
+        level.ItemGenerator.Add(new ItemGeneratorConfig { ItemKind = ItemKind.Bomb, ColorKind = ColorKind.Random, Count = 2, Interval = 1 });
+        Play.Start(level);
+        Assert.Null(Play.Popup());
+        Play.Tap(0, 0);
+        Assert.IsType<WinLevelPopup>(Play.Popup());
+    }
+
+    [Fact]
     public void TimeOutWithAddTimeRefusedLoses()
     {
         Play.Start(Play.Level("Rn Gn\nGn Rn", moves: 0, time: 3));
