@@ -17,7 +17,7 @@ public class DataTests
         level.offsetX = level.offsetY = 1;
         var json = level.Serialize();
 
-        var copy = LevelConfig.Deserialize(json, new GameObject().AddComponent<LevelConfig>());
+        var copy = LevelConfig.Deserialize(json, new GameObject("Level").AddComponent<LevelConfig>());
 
         Assert.Equal(json, copy.Serialize());
         Assert.Equal(level.GetStructureHash(), copy.GetStructureHash());
@@ -104,7 +104,7 @@ public class DataTests
     [Fact]
     public void FriendScoreOnALevel()
     {
-        var holder = new GameObject();
+        var holder = new GameObject("Level");
         holder.SetActive(false);
         var logic = holder.AddComponent<GameLogic>();
         var friend = new FriendInfo { friendInfoResponse = new FriendInfo.Response { campaigns = new FriendInfo.CampaignsResponse { levels = new DictionaryFixed<Campaign, FriendInfo.LevelsResponse>() } } };

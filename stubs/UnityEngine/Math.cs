@@ -54,16 +54,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public override bool Equals(object other)
-        {
-            return other is Vector3 v && v.x == x && v.y == y && v.z == z;
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y, z);
-        }
-
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             var d = target - current;
@@ -100,11 +90,6 @@ namespace UnityEngine
         {
             return new Vector3(v.x, v.y, 0f);
         }
-
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
     }
 
     public struct Quaternion
@@ -129,11 +114,6 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
-        }
-
         public static int Max(params int[] values)
         {
             var result = values[0];
@@ -142,11 +122,6 @@ namespace UnityEngine
                 result = value > result ? value : result;
             }
             return result;
-        }
-
-        public static float Max(float a, float b)
-        {
-            return a > b ? a : b;
         }
 
         public static int Clamp(int value, int min, int max)
@@ -179,11 +154,6 @@ namespace UnityEngine
         {
             return Math.Abs(f);
         }
-
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
     }
 
     public static class Random
@@ -198,11 +168,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : random.Next(min, max);
-        }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
         }
     }
 }

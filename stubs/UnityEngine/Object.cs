@@ -86,10 +86,6 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         bool active = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
