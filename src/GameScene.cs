@@ -46,7 +46,6 @@ public static class GameScene
         gamePrefabs.cage = Prefab(prefabs, "Cage");
         gamePrefabs.emptyCage = Prefab(prefabs, "EmptyCage");
         gamePrefabs.normalContent = Prefab(prefabs, "NormalContent");
-        gamePrefabs.starParticles = Prefab(prefabs, "StarParticles");
 
         gamePrefabs.rocket = Prefab(prefabs, "Rocket").AddComponent<Rocket>();
         gamePrefabs.rocket.explode = Prefab(gamePrefabs.rocket.gameObject, "Explode");
