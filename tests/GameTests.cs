@@ -80,6 +80,9 @@ public class GameTests
         Play.Tap(key.Cell.column, key.Cell.row);
         Assert.Equal(0, Play.Count(ItemKind.Lock));
         Assert.Equal(0, Play.Count(ItemKind.Key));
+
+        Play.Start(Play.Level("Rn Gn\nGn -k"));
+        Assert.True(((Key)The.gameLogic.GetCell(1, 1).candy).box == null);
     }
 
     [Fact]
