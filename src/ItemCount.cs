@@ -25,11 +25,6 @@ public class ItemCount
         return ItemKind + " " + Color + " " + Count;
     }
 
-    public static ItemCount Deserialize(string s)
-    {
-        return DeserializeJson(JsonObject.Parse(s));
-    }
-
     public static ItemCount DeserializeJson(JsonObject source)
     {
         if (source == null)
@@ -69,11 +64,6 @@ public class ItemCount
         result.Count = (int)source.GetLong("Count");
 
         return result;
-    }
-
-    public string Serialize()
-    {
-        return SerializeJson().ToString();
     }
 
     public JsonObject SerializeJson()

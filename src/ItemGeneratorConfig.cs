@@ -13,11 +13,6 @@ public class ItemGeneratorConfig
     [System.NonSerialized]
     internal int Generated;
 
-    public static ItemGeneratorConfig Deserialize(string s)
-    {
-        return DeserializeJson(JsonObject.Parse(s));
-    }
-
     public static ItemGeneratorConfig DeserializeJson(JsonObject source)
     {
         if (source == null)
@@ -59,11 +54,6 @@ public class ItemGeneratorConfig
         result.Interval = (int)source.GetLong("Interval");
 
         return result;
-    }
-
-    public string Serialize()
-    {
-        return SerializeJson().ToString();
     }
 
     public JsonObject SerializeJson()

@@ -3,11 +3,6 @@ using Boomlagoon.JSON;
 [System.Serializable]
 public class TutorialStep
 {
-    public static TutorialStep Deserialize(string s)
-    {
-        return DeserializeJson(JsonObject.Parse(s));
-    }
-
     public static TutorialStep DeserializeJson(JsonObject source)
     {
         if (source == null)
@@ -15,11 +10,6 @@ public class TutorialStep
             return null;
         }
         return new TutorialStep();
-    }
-
-    public string Serialize()
-    {
-        return SerializeJson().ToString();
     }
 
     public JsonObject SerializeJson()
