@@ -9,6 +9,7 @@ public class BoosterButton : MonoBehaviour
     internal bool selected;
     internal string text;
     private float progress;
+    private bool animating;
 
     void Awake()
     {
@@ -20,7 +21,7 @@ public class BoosterButton : MonoBehaviour
         buttons.RemoveAll(button => button == null);
         foreach (BoosterButton button in buttons)
         {
-            button.text = button.spell + " " + GlobalLogic.GetBoosterCount(button.spell) + (button.selected ? " *" : string.Empty) +
+            button.text = button.spell + " " + GlobalLogic.GetBoosterCount(button.spell) + (button.animating ? " !" : string.Empty) + (button.selected ? " *" : string.Empty) +
                 (button.progress > 0 ? " " + Mathf.RoundToInt(button.progress * 100) + "%" : string.Empty);
         }
     }
@@ -51,10 +52,28 @@ public class BoosterButton : MonoBehaviour
 
     public static void AnimateBoosterButton(SpellKind spell)
     {
+        foreach (BoosterButton button in buttons)
+        {
+            if (button.spell == spell)
+            {
+                button.animating = true;
+                button.CancelInvoke("StopAnimating");
+                button.Invoke("StopAnimating", 2f);
+            }
+        }
+        UpdateAllButtons();
+    }
+
+    void StopAnimating()
+    {
+        animating = false;
+        UpdateAllButtons();
     }
 
     public void OnClick()
     {
+        CancelInvoke("StopAnimating");
+        StopAnimating();
         if (GlobalLogic.GetBoosterCount(spell) == 0)
         {
             BuySpellPopup.ShowPopup(spell, false, null);

@@ -254,6 +254,13 @@ public class FlowTests
     }
 
     [Fact]
+    public void IdleBoardWithNoChainMarksTheRocketButton()
+    {
+        Play.Start(Play.Level("Rn Gn Bn\nGn Bn Rn\nBn Rn Gn"), GameKind.None, null);
+        Assert.Equal("Rocket 1 !", BoosterButton.buttons.First(b => b.spell == SpellKind.Rocket).text);
+    }
+
+    [Fact]
     public void BotPlaysTheLevelToTheWinUsingTheRefillRocket()
     {
         Play.Start(Play.Level("Rn Rn Gn\nBn Bn Gn\nGn Yn Yn", moves: 0, score: 200, generate: true), GameKind.None, null, bot: true);
