@@ -29,6 +29,11 @@ public static class Program
         }
         var json = levelPath != null ? File.ReadAllText(levelPath) : Resources.Load<TextAsset>("Levels/Level01").text;
         var level = GameScene.LoadLevel(json);
+        if (level == null)
+        {
+            Console.WriteLine((levelPath ?? "The level") + " is not a level.");
+            return 1;
+        }
         if (The.gameKind == GameKind.Campaign)
         {
             The.nextLevel = level;

@@ -99,9 +99,22 @@ namespace Boomlagoon.JSON
 
         public static JsonObject Parse(string text)
         {
-            using (var document = JsonDocument.Parse(text))
+            try
             {
-                return JsonValue.Read(document.RootElement).Obj;
+                using (var document = JsonDocument.Parse(text))
+                {
+                    var result = JsonValue.Read(document.RootElement).Obj;
+                    if (result == null)
+                    {
+                        UnityEngine.Debug.LogError("JSON text is not an object");
+                    }
+                    return result;
+                }
+            }
+            catch (JsonException e)
+            {
+                UnityEngine.Debug.LogError("JSON text can't be read: " + e.Message);
+                return null;
             }
         }
 

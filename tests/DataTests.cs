@@ -102,6 +102,12 @@ public class DataTests
     }
 
     [Fact]
+    public void TextThatIsNotJsonDeserializesToNull()
+    {
+        Assert.Null(CampaignProgress.Deserialize("saved progress"));
+    }
+
+    [Fact]
     public void FriendScoreOnALevel()
     {
         var holder = new GameObject("Level");
