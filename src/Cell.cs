@@ -92,7 +92,7 @@ public class Cell
             case ItemKind.Balloon: AddBalloon(color, newPosition); break;
             case ItemKind.Obstacle: AddCandy(kind, color, newPosition, AddObstacleComponent); break;
             case ItemKind.EmptyCage: AddEmptyCage(newPosition); break;
-            case ItemKind.None: if (initialConfig.cage) { AddEmptyCage(newPosition); } break;
+            case ItemKind.None: if (initialConfig != null && initialConfig.cage) { AddEmptyCage(newPosition); } break;
             default: Debug.Log("Unknown type " + cellConfig.startItem); break;
         }
     }

@@ -855,7 +855,7 @@ public class GameLogic : MonoBehaviour
 			Win();
 		}
 
-		return false;
+		return win;
 	}
 
 	private bool IsWin()

@@ -105,12 +105,15 @@ public class FlowTests
         Assert.Equal("Score 0  Moves 11  Target 100000", Hud());
     }
 
-    [Fact]
-    public void MovesOutBurstsTheBombsLeftBeforeTheOffer()
+    // the burst reaching the target wins instead
+    [Theory]
+    [InlineData(WinCondition.Scores, typeof(SpellPopup))]
+    [InlineData(WinCondition.DestroyTargetItems, typeof(WinLevelPopup))]
+    public void MovesOutBurstsTheBombsLeftBeforeTheOffer(WinCondition win, Type popup)
     {
-        Play.Start(Play.Level("Rn Rn Yn\nGn Bn -b", moves: 1));
+        Play.Start(Play.Level("Rn Rn Yn\nGn Bn -b", win, moves: 1, targets: new ItemCount { ItemKind = ItemKind.Bomb, Color = ColorKind.None, Count = 1 }));
         Play.Tap(0, 0);
-        Assert.IsType<SpellPopup>(Play.Popup());
+        Assert.IsType(popup, Play.Popup());
         Assert.Equal(0, Play.Count(ItemKind.Bomb));
     }
 

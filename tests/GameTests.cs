@@ -24,6 +24,7 @@ public class GameTests
     public void ChainBurnsScoresWithClimbingMultiplierAndRefills()
     {
         var level = Play.Level("Rn R2 Gn\nBn Rn Gn", generate: true);
+        level.ItemGenerator.Add(new ItemGeneratorConfig { ItemKind = ItemKind.None, Count = 1, Interval = 1 });    // a slot left empty
         level.ItemGenerator.Add(new ItemGeneratorConfig { ItemKind = ItemKind.Bomb, ColorKind = ColorKind.Random, Count = 1, Interval = 1 });
         var game = Play.Start(level);
         Play.Tap(0, 0);
