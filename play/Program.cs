@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -65,8 +66,8 @@ public static class Program
         }
         switch (words[0])
         {
-            case "tap" when words.Length == 3:
-                var cell = The.gameLogic.GetCell(int.Parse(words[1]), int.Parse(words[2]));
+            case "tap" when words.Length == 3 && int.TryParse(words[1], out int column) && int.TryParse(words[2], out int row):
+                var cell = The.gameLogic.GetCell(column, row);
                 if (cell == null)
                 {
                     Console.WriteLine("no such cell");
@@ -97,11 +98,16 @@ public static class Program
                 return true;
             case "key" when words.Length == 2:
                 var keys = words[1].Split('+').Select(k => k == "alt" ? "LeftAlt" : k == "shift" ? "LeftShift" : k == "ctrl" ? "LeftControl" : k);
+                if (!keys.All(k => Enum.TryParse<KeyCode>(k, true, out _)))
+                {
+                    Console.WriteLine("no such key");
+                    return false;
+                }
                 Engine.PressKeys(keys.Select(k => Enum.Parse<KeyCode>(k, true)).ToArray());
                 RunFrames(2);
                 return true;
-            case "wait" when words.Length == 2:
-                RunFrames((int)(float.Parse(words[1]) / FrameLength));
+            case "wait" when words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                RunFrames((int)(seconds / FrameLength));
                 return true;
             default:
                 Console.WriteLine("commands: tap C R, booster NAME, press BUTTON, key NAME, wait S");
