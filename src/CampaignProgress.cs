@@ -8,7 +8,7 @@ public class CampaignProgress
 {
     public DictionaryFixed<int, LevelProgress> levelProgress = new DictionaryFixed<int, LevelProgress>();
     
-    public pint maxUnlockedLevelIndex = (pint)0;
+    public pint maxUnlockedLevelIndex = 0;
 
     public static CampaignProgress Deserialize(string s)
     {
@@ -24,18 +24,18 @@ public class CampaignProgress
         var result = new CampaignProgress();
 
         PintHelper.PushMemberName("levelProgress");
-        var s15 = source.GetObject("levelProgress");
-        if (s15 != null)
+        var levelProgress = source.GetObject("levelProgress");
+        if (levelProgress != null)
         {
             result.levelProgress = new DictionaryFixed<int, LevelProgress>();
-            foreach (var key in s15)
+            foreach (var key in levelProgress)
             {
-                int e15key;
-                int.TryParse(key.Key.TrimStart(new[] { '+' }), out e15key);
-                PintHelper.PushMemberName(e15key.ToString());
-                var v15 = LevelProgress.DeserializeJson(key.Value.Obj);
+                int levelIndex;
+                int.TryParse(key.Key.TrimStart(new[] { '+' }), out levelIndex);
+                PintHelper.PushMemberName(levelIndex.ToString());
+                var progress = LevelProgress.DeserializeJson(key.Value.Obj);
                 PintHelper.PopMemberName();
-                result.levelProgress.Add(e15key, v15);
+                result.levelProgress.Add(levelIndex, progress);
             }
         }
         PintHelper.PopMemberName();
@@ -54,28 +54,28 @@ public class CampaignProgress
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "CampaignProgress");
+        var result = new JsonObject();
+        result.Add("_t", "CampaignProgress");
 
         PintHelper.PushMemberName("levelProgress");
         if (this.levelProgress != null)
         {
-            var sq15 = new JsonObject();
+            var levelProgress = new JsonObject();
             foreach (var key in this.levelProgress)
             {
                 PintHelper.PushMemberName(key.Key.ToString());
-                ((JsonObject)sq15).Add(key.Key.ToString(), ((LevelProgress)key.Value).SerializeJson());
+                levelProgress.Add(key.Key.ToString(), key.Value.SerializeJson());
                 PintHelper.PopMemberName();
             }
-            s15.Add("levelProgress", sq15);
+            result.Add("levelProgress", levelProgress);
         }
         PintHelper.PopMemberName();
 
         PintHelper.PushMemberName("maxUnlockedLevelIndex");
-        s15.Add("maxUnlockedLevelIndex", this.maxUnlockedLevelIndex.EncryptForSave());
+        result.Add("maxUnlockedLevelIndex", this.maxUnlockedLevelIndex.EncryptForSave());
         PintHelper.PopMemberName();
 
-        return s15;
+        return result;
     }
 }
 
@@ -134,17 +134,17 @@ public class LevelProgress
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "LevelProgress");
+        var result = new JsonObject();
+        result.Add("_t", "LevelProgress");
 
         PintHelper.PushMemberName("MaxScores");
-        s15.Add("MaxScores", (long)this.MaxScores);
+        result.Add("MaxScores", this.MaxScores);
         PintHelper.PopMemberName();
 
         PintHelper.PushMemberName("TimesFailed");
-        s15.Add("TimesFailed", (long)this.TimesFailed);
+        result.Add("TimesFailed", this.TimesFailed);
         PintHelper.PopMemberName();
 
-        return s15;
+        return result;
     }
 }

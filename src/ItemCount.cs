@@ -68,12 +68,12 @@ public class ItemCount
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "ItemCount");
-        s15.Add("ItemKind", this.ItemKind.ToString().EncodeNonAsciiCharacters());
-        s15.Add("Color", this.Color.ToString().EncodeNonAsciiCharacters());
-        s15.Add("Count", this.Count);
+        var result = new JsonObject();
+        result.Add("_t", "ItemCount");
+        result.Add("ItemKind", this.ItemKind.ToString().EncodeNonAsciiCharacters());
+        result.Add("Color", this.Color.ToString().EncodeNonAsciiCharacters());
+        result.Add("Count", this.Count);
 
-        return s15;
+        return result;
     }
 }

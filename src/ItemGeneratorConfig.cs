@@ -58,13 +58,13 @@ public class ItemGeneratorConfig
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "ItemGeneratorConfig");
-        s15.Add("ItemKind", this.ItemKind.ToString().EncodeNonAsciiCharacters());
-        s15.Add("ColorKind", this.ColorKind.ToString().EncodeNonAsciiCharacters());
-        s15.Add("Count", this.Count);
-        s15.Add("Interval", this.Interval);
+        var result = new JsonObject();
+        result.Add("_t", "ItemGeneratorConfig");
+        result.Add("ItemKind", this.ItemKind.ToString().EncodeNonAsciiCharacters());
+        result.Add("ColorKind", this.ColorKind.ToString().EncodeNonAsciiCharacters());
+        result.Add("Count", this.Count);
+        result.Add("Interval", this.Interval);
 
-        return s15;
+        return result;
     }
 }

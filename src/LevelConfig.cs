@@ -57,65 +57,65 @@ public class LevelConfig : LevelConfigBoard
 
         result.MaxColumnCount = (int)source.GetLong("MaxColumnCount");
 
-        var formatException = source.GetNumber("ChocolateSpawnDelay");
-        if (!float.IsNaN((float)formatException))
-            result.ChocolateSpawnDelay = (float)formatException;
+        var chocolateSpawnDelay = source.GetNumber("ChocolateSpawnDelay");
+        if (!float.IsNaN((float)chocolateSpawnDelay))
+            result.ChocolateSpawnDelay = (float)chocolateSpawnDelay;
 
-        var s15 = source.GetArray("rows");
-        if (s15 != null)
+        var rows = source.GetArray("rows");
+        if (rows != null)
         {
             result.rows = new List<Row>();
-            foreach (var s1 in s15)
+            foreach (var value in rows)
             {
-                var e15 = Row.DeserializeJson(s1.Obj);
-                result.rows.Add(e15);
+                var row = Row.DeserializeJson(value.Obj);
+                result.rows.Add(row);
             }
         }
 
-        result.generateNormalCandies = (bool)source.GetBoolean("generateNormalCandies");
+        result.generateNormalCandies = source.GetBoolean("generateNormalCandies");
 
         result.offsetX = (int)source.GetLong("offsetX");
 
         result.offsetY = (int)source.GetLong("offsetY");
 
-        var formatException1 = source.GetNumber("secondStarKoef");
-        if (!float.IsNaN((float)formatException1))
-            result.secondStarKoef = (float)formatException1;
+        var secondStarKoef = source.GetNumber("secondStarKoef");
+        if (!float.IsNaN((float)secondStarKoef))
+            result.secondStarKoef = (float)secondStarKoef;
 
-        var formatException2 = source.GetNumber("thirdStarKoef");
-        if (!float.IsNaN((float)formatException2))
-            result.thirdStarKoef = (float)formatException2;
+        var thirdStarKoef = source.GetNumber("thirdStarKoef");
+        if (!float.IsNaN((float)thirdStarKoef))
+            result.thirdStarKoef = (float)thirdStarKoef;
 
-        var s55 = source.GetArray("TargetCandies");
-        if (s55 != null)
+        var targetCandies = source.GetArray("TargetCandies");
+        if (targetCandies != null)
         {
             result.TargetCandies = new List<ItemCount>();
-            foreach (var s1 in s55)
+            foreach (var value in targetCandies)
             {
-                var e55 = ItemCount.DeserializeJson(s1.Obj);
-                result.TargetCandies.Add(e55);
+                var targetCandy = ItemCount.DeserializeJson(value.Obj);
+                result.TargetCandies.Add(targetCandy);
             }
         }
 
-        var s97 = source.GetArray("ItemGenerator");
-        if (s97 != null)
+        var itemGenerator = source.GetArray("ItemGenerator");
+        if (itemGenerator != null)
         {
             result.ItemGenerator = new List<ItemGeneratorConfig>();
-            foreach (var s1 in s97)
+            foreach (var value in itemGenerator)
             {
-                var e97 = ItemGeneratorConfig.DeserializeJson(s1.Obj);
-                result.ItemGenerator.Add(e97);
+                var generator = ItemGeneratorConfig.DeserializeJson(value.Obj);
+                result.ItemGenerator.Add(generator);
             }
         }
 
-        var s139 = source.GetArray("tutorial");
-        if (s139 != null)
+        var tutorial = source.GetArray("tutorial");
+        if (tutorial != null)
         {
             result.tutorial = new List<TutorialStep>();
-            foreach (var s1 in s139)
+            foreach (var value in tutorial)
             {
-                var e139 = TutorialStep.DeserializeJson(s1.Obj);
-                result.tutorial.Add(e139);
+                var step = TutorialStep.DeserializeJson(value.Obj);
+                result.tutorial.Add(step);
             }
         }
 
@@ -124,10 +124,10 @@ public class LevelConfig : LevelConfigBoard
         result.Campaign = Campaign.None;
         try
         {
-            var s263 = source.GetString("Campaign").DecodeEncodedNonAsciiCharacters();
-            if (s263 != string.Empty)
+            var str = source.GetString("Campaign").DecodeEncodedNonAsciiCharacters();
+            if (str != string.Empty)
             {
-                result.Campaign = (Campaign)Enum.Parse(typeof(Campaign), s263);
+                result.Campaign = (Campaign)Enum.Parse(typeof(Campaign), str);
             }
         }
         catch (Exception exc)
@@ -150,10 +150,10 @@ public class LevelConfig : LevelConfigBoard
         result.WinCondition = WinCondition.None;
         try
         {
-            var s310 = source.GetString("WinCondition").DecodeEncodedNonAsciiCharacters();
-            if (s310 != string.Empty)
+            var str = source.GetString("WinCondition").DecodeEncodedNonAsciiCharacters();
+            if (str != string.Empty)
             {
-                result.WinCondition = (WinCondition)Enum.Parse(typeof(WinCondition), s310);
+                result.WinCondition = (WinCondition)Enum.Parse(typeof(WinCondition), str);
             }
         }
         catch (Exception exc)
@@ -175,67 +175,67 @@ public class LevelConfig : LevelConfigBoard
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "LevelConfig");
-        s15.Add("numberOfColumns", this.numberOfColumns);
-        s15.Add("numberOfRows", this.numberOfRows);
-        s15.Add("numberOfColours", this.numberOfColours);
-        s15.Add("MaxColumnCount", this.MaxColumnCount);
-        s15.Add("ChocolateSpawnDelay", this.ChocolateSpawnDelay);
+        var result = new JsonObject();
+        result.Add("_t", "LevelConfig");
+        result.Add("numberOfColumns", this.numberOfColumns);
+        result.Add("numberOfRows", this.numberOfRows);
+        result.Add("numberOfColours", this.numberOfColours);
+        result.Add("MaxColumnCount", this.MaxColumnCount);
+        result.Add("ChocolateSpawnDelay", this.ChocolateSpawnDelay);
         if (this.rows != null)
         {
-            var sc15 = new JSONArray();
-            foreach (var s0 in this.rows)
+            var rows = new JSONArray();
+            foreach (var row in this.rows)
             {
-                ((JSONArray)sc15).Add(s0.SerializeJson());
+                rows.Add(row.SerializeJson());
             }
-            s15.Add("rows", sc15);
+            result.Add("rows", rows);
         }
-        s15.Add("generateNormalCandies", this.generateNormalCandies);
-        s15.Add("offsetX", this.offsetX);
-        s15.Add("offsetY", this.offsetY);
-        s15.Add("secondStarKoef", this.secondStarKoef);
-        s15.Add("thirdStarKoef", this.thirdStarKoef);
+        result.Add("generateNormalCandies", this.generateNormalCandies);
+        result.Add("offsetX", this.offsetX);
+        result.Add("offsetY", this.offsetY);
+        result.Add("secondStarKoef", this.secondStarKoef);
+        result.Add("thirdStarKoef", this.thirdStarKoef);
         if (this.TargetCandies != null)
         {
-            var sg15 = new JSONArray();
-            foreach (var sk in this.TargetCandies)
+            var targetCandies = new JSONArray();
+            foreach (var targetCandy in this.TargetCandies)
             {
-                ((JSONArray)sg15).Add(sk.SerializeJson());
+                targetCandies.Add(targetCandy.SerializeJson());
             }
-            s15.Add("TargetCandies", sg15);
+            result.Add("TargetCandies", targetCandies);
         }
         if (this.ItemGenerator != null)
         {
-            var s1l = new JSONArray();
-            foreach (var s0 in this.ItemGenerator)
+            var itemGenerator = new JSONArray();
+            foreach (var generator in this.ItemGenerator)
             {
-                ((JSONArray)s1l).Add(s0.SerializeJson());
+                itemGenerator.Add(generator.SerializeJson());
             }
-            s15.Add("ItemGenerator", s1l);
+            result.Add("ItemGenerator", itemGenerator);
         }
         if (this.tutorial != null)
         {
-            var st15 = new JSONArray();
-            foreach (var su in this.tutorial)
+            var tutorial = new JSONArray();
+            foreach (var step in this.tutorial)
             {
-                ((JSONArray)st15).Add(su.SerializeJson());
+                tutorial.Add(step.SerializeJson());
             }
-            s15.Add("tutorial", st15);
+            result.Add("tutorial", tutorial);
         }
-        s15.Add("tutorialRandomSeed", this.tutorialRandomSeed);
-        s15.Add("Campaign", this.Campaign.ToString().EncodeNonAsciiCharacters());
-        s15.Add("Index", this.Index);
-        s15.Add("TargetScore", this.TargetScore);
-        s15.Add("author", this.author);
-        s15.Add("authorEmail", this.authorEmail);
-        s15.Add("id", this.id);
-        s15.Add("description", this.description);
-        s15.Add("WinCondition", this.WinCondition.ToString().EncodeNonAsciiCharacters());
-        s15.Add("MoveLimit", this.MoveLimit);
-        s15.Add("TimeLimit", this.TimeLimit);
+        result.Add("tutorialRandomSeed", this.tutorialRandomSeed);
+        result.Add("Campaign", this.Campaign.ToString().EncodeNonAsciiCharacters());
+        result.Add("Index", this.Index);
+        result.Add("TargetScore", this.TargetScore);
+        result.Add("author", this.author);
+        result.Add("authorEmail", this.authorEmail);
+        result.Add("id", this.id);
+        result.Add("description", this.description);
+        result.Add("WinCondition", this.WinCondition.ToString().EncodeNonAsciiCharacters());
+        result.Add("MoveLimit", this.MoveLimit);
+        result.Add("TimeLimit", this.TimeLimit);
 
-        return s15;
+        return result;
     }
 
     /// <summary>
@@ -497,14 +497,14 @@ public class Row
         }
         var result = new Row();
 
-        var s15 = source.GetArray("cells");
-        if (s15 != null)
+        var cells = source.GetArray("cells");
+        if (cells != null)
         {
             result.cells = new List<CellConfig>();
-            foreach (var s1 in s15)
+            foreach (var value in cells)
             {
-                var e15 = CellConfig.DeserializeJson(s1.Obj);
-                result.cells.Add(e15);
+                var cell = CellConfig.DeserializeJson(value.Obj);
+                result.cells.Add(cell);
             }
         }
 
@@ -518,19 +518,19 @@ public class Row
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "Row");
+        var result = new JsonObject();
+        result.Add("_t", "Row");
         if (this.cells != null)
         {
-            var s2 = new JSONArray();
-            foreach (var s1 in this.cells)
+            var cells = new JSONArray();
+            foreach (var cell in this.cells)
             {
-                ((JSONArray)s2).Add(s1.SerializeJson());
+                cells.Add(cell.SerializeJson());
             }
-            s15.Add("cells", s2);
+            result.Add("cells", cells);
         }
 
-        return s15;
+        return result;
     }
 }
 
@@ -577,9 +577,9 @@ public class CellConfig
         }
         var result = new CellConfig();
 
-        result.isAvalable = (bool)source.GetBoolean("isAvalable");
+        result.isAvalable = source.GetBoolean("isAvalable");
 
-        result.isPassable = (bool)source.GetBoolean("isPassable");
+        result.isPassable = source.GetBoolean("isPassable");
 
         result.startItem = ItemKind.None;
         try
@@ -623,7 +623,7 @@ public class CellConfig
             Debug.LogError("Enum parse error " + exc);
         }
 
-        result.cage = (bool)source.GetBoolean("cage");
+        result.cage = source.GetBoolean("cage");
 
         return result;
     }
@@ -635,16 +635,16 @@ public class CellConfig
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "CellConfig");
-        s15.Add("isAvalable", this.isAvalable);
-        s15.Add("isPassable", this.isPassable);
-        s15.Add("startItem", this.startItem.ToString().EncodeNonAsciiCharacters());
-        s15.Add("startColor", this.startColor.ToString().EncodeNonAsciiCharacters());
-        s15.Add("cellKind", this.cellKind.ToString().EncodeNonAsciiCharacters());
-        s15.Add("cage", this.cage);
+        var result = new JsonObject();
+        result.Add("_t", "CellConfig");
+        result.Add("isAvalable", this.isAvalable);
+        result.Add("isPassable", this.isPassable);
+        result.Add("startItem", this.startItem.ToString().EncodeNonAsciiCharacters());
+        result.Add("startColor", this.startColor.ToString().EncodeNonAsciiCharacters());
+        result.Add("cellKind", this.cellKind.ToString().EncodeNonAsciiCharacters());
+        result.Add("cage", this.cage);
 
-        return s15;
+        return result;
     }
 
     public bool IsCellOverCandy()

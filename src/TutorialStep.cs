@@ -14,9 +14,9 @@ public class TutorialStep
 
     public JsonObject SerializeJson()
     {
-        var s15 = new JsonObject();
-        s15.Add("_t", "TutorialStep");
+        var result = new JsonObject();
+        result.Add("_t", "TutorialStep");
 
-        return s15;
+        return result;
     }
 }
