@@ -51,9 +51,9 @@ public class Cell
 
     #region Content fabric methods
 
-    public static Vector3 GetTargetPosition(int columnn, int row)
+    public static Vector3 GetTargetPosition(int column, int row)
     {
-        return new Vector3(columnn - (The.level.numberOfColumns - 1) * 0.5f, -row * height, row * 0.01f);
+        return new Vector3(column - (The.level.numberOfColumns - 1) * 0.5f, -row * height, row * 0.01f);
     }
 
     public static int GetColumn(Vector3 position)

@@ -13,10 +13,10 @@ public abstract class CellContent : MonoBehaviour
     public abstract int GetEstimatedScore();
     public abstract int GetNeighbourEstimatedScore();
 
-    public virtual void ManualStart(Cell cell1)
+    public virtual void ManualStart(Cell cell)
     {
-        name = string.Format("{0} ({1}x{2}){3}", GetType().Name, cell1.column, cell1.row, nameIndex++);
-        cell = cell1;
+        name = string.Format("{0} ({1}x{2}){3}", GetType().Name, cell.column, cell.row, nameIndex++);
+        this.cell = cell;
         gameObject.AddComponent<CellContentTouch>();
     }
 

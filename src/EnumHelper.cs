@@ -9,12 +9,12 @@ public static class EnumHelper
         return (int)c;
     }
 
-    public static Campaign GetPrevCampaign(Campaign campaign1)
+    public static Campaign GetPrevCampaign(Campaign campaign)
     {
         return Campaign.None;
     }
 
-    public static Campaign GetNextCampaign(Campaign campaign1)
+    public static Campaign GetNextCampaign(Campaign campaign)
     {
         return Campaign.None;
     }

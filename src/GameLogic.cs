@@ -520,7 +520,7 @@ public class GameLogic : MonoBehaviour
 		return CheatsAi || (gameStarted && !gameEnded);
 	}
 
-	public void SpawnCandyTemp(CandyObject a, CandyObject b)
+	public void SwapCandies(CandyObject a, CandyObject b)
 	{
 		Cell temp = a.Cell;
 		a.Cell = b.Cell;
@@ -744,8 +744,7 @@ public class GameLogic : MonoBehaviour
 
 	static List<CandyObject> GetRandomHint(List<List<CandyObject>> hints)
 	{
-		List<CandyObject> chain = hints[UnityEngine.Random.Range(0, hints.Count)];
-		return chain;
+		return hints[UnityEngine.Random.Range(0, hints.Count)];
 	}
 
 	private void UpdateHint()
@@ -846,9 +845,7 @@ public class GameLogic : MonoBehaviour
 			return false;
 		}
 
-		bool win = false;
-
-		win = IsWin();
+		bool win = IsWin();
 
 		if (win)
 		{
@@ -1412,13 +1409,13 @@ public class GameLogic : MonoBehaviour
 						continue;
 					}
 
-					bool pos = true;
+					bool allReady = true;
 					for (int yy = y; yy >= 0; yy--)
 					{
-						CandyObject ca = GetCell(x, yy).candy;
-						if (ca != null && ca.CanMoveLeft(false))
+						CandyObject candy = GetCell(x, yy).candy;
+						if (candy != null && candy.CanMoveLeft(false))
 						{
-							pos = pos && ca.IsUnlockedAndReadyOnProgress();
+							allReady = allReady && candy.IsUnlockedAndReadyOnProgress();
 						}
 						else
 						{
@@ -1426,14 +1423,14 @@ public class GameLogic : MonoBehaviour
 						}
 					}
 
-					if (pos)
+					if (allReady)
 					{
 						for (; y >= 0; y--)
 						{
-							CandyObject ca = GetCell(x, y).candy;
-							if (ca != null && ca.CanMoveLeft(false))
+							CandyObject candy = GetCell(x, y).candy;
+							if (candy != null && candy.CanMoveLeft(false))
 							{
-								ca.MoveLeft();
+								candy.MoveLeft();
 							}
 							else
 							{
@@ -1940,10 +1937,10 @@ public class GameLogic : MonoBehaviour
 		{
 			for (int i = 0; i < The.level.numberOfColumns; i++)
 			{
-				Cell cellT = GetCell(i, row);
-				if (cellT.candy != null)
+				Cell cell = GetCell(i, row);
+				if (cell.candy != null)
 				{
-					if (cellT.candy.CanMove())
+					if (cell.candy.CanMove())
 					{
 						return Mathf.Clamp(row, topRow, maxPossible);
 					}
@@ -1980,11 +1977,11 @@ public class GameLogic : MonoBehaviour
 
 		foreach (List<CandyObject> chain in hints)
 		{
-			int r = GetComboScore(chain);
+			int comboScore = GetComboScore(chain);
 
-			if (r > bestHintScore)
+			if (comboScore > bestHintScore)
 			{
-				bestHintScore = r;
+				bestHintScore = comboScore;
 				bestHint = chain;
 			}
 		}
@@ -2038,8 +2035,8 @@ public class GameLogic : MonoBehaviour
 							}
 						}
 
-						int r = GetComboScore(chain);
-						if (r > 0)
+						int comboScore = GetComboScore(chain);
+						if (comboScore > 0)
 						{
 							candidateColumns.Add(column);
 						}
@@ -2220,11 +2217,11 @@ public class GameLogic : MonoBehaviour
 			Vector3 world = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			Vector3 localPos = CandiesHolder.transform.InverseTransformPoint(world);
 			int newRocketColumn = Cell.GetColumn(localPos);
-			Cell cell1 = GetCell(newRocketColumn, maxVisibleRow);
-			if (cell1 != null)
+			Cell newCell = GetCell(newRocketColumn, maxVisibleRow);
+			if (newCell != null)
 			{
 				rocketColumn = newRocketColumn;
-				selectedRocket.transform.localPosition = cell1.localPosition;
+				selectedRocket.transform.localPosition = newCell.localPosition;
 				rocketReady = true;
 			}
 			else
@@ -2268,13 +2265,13 @@ public class GameLogic : MonoBehaviour
 			Vector3 localPos = CandiesHolder.transform.InverseTransformPoint(world);
 			int newRocketColumn = Cell.GetColumn(localPos);
 			int newRocketRow = Cell.GetRow(localPos);
-			Cell cell1 = GetCell(newRocketColumn, newRocketRow);
+			Cell newCell = GetCell(newRocketColumn, newRocketRow);
 
-			if (cell1 != null)
+			if (newCell != null)
 			{
 				rocketColumn = newRocketColumn;
 				rocketRow = newRocketRow;
-				selectedRocket.transform.localPosition = cell1.localPosition;
+				selectedRocket.transform.localPosition = newCell.localPosition;
 				rocketReady = true;
 			}
 			else
@@ -2497,15 +2494,15 @@ public class GameLogic : MonoBehaviour
 		rocketLaunched--;
 	}
 
-	private static void ExplodeRocket(GameObject rocket3)
+	private static void ExplodeRocket(GameObject rocket)
 	{
-		if (rocket3 == null)
+		if (rocket == null)
 		{
 			return;
 		}
 		SoundUtils.PlaySound(SoundFxManager.instance.RocketExplosion);
 
-		GameObject explosion = rocket3.GetComponent<Rocket>().explode;
+		GameObject explosion = rocket.GetComponent<Rocket>().explode;
 		if (explosion != null)
 		{
 			explosion.transform.parent = null;
@@ -2513,7 +2510,7 @@ public class GameLogic : MonoBehaviour
 			Destroy(explosion.gameObject, 2f);
 		}
 
-		Destroy(rocket3);
+		Destroy(rocket);
 	}
 
 	private void ActivateAt(int column, int row)
@@ -2618,8 +2615,7 @@ public class GameLogic : MonoBehaviour
 			return;
 		}
 
-		int rocketStarsUsed = blocks;
-		rocketStars += rocketStarsUsed;
+		rocketStars += blocks;
 		if (rocketStars > ScoresSetup.StarPerRefillSpell)
 		{
 			rocketStars = 0;

@@ -476,9 +476,8 @@ public class Row
 
     public Row(int rowNumber, int maxColumnCount)
     {
-        int numberOfColumns = maxColumnCount;
         cells = new List<CellConfig>();
-        for (int i = 0; i < numberOfColumns; ++i)
+        for (int i = 0; i < maxColumnCount; ++i)
         {
             cells.Add(new CellConfig());
         }
